@@ -1,0 +1,96 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+[AddComponentMenu("Library/3D/Mimic Transform")]
+public class MimicTransform : MonoBehaviour
+{
+    public Transform mimicTransform;
+
+    public bool mimicPosition = true;
+
+    public bool mimicPositionX = false;
+
+    public bool mimicPositionY = false;
+
+    public bool mimicPositionZ = false;
+
+    public bool mimicRotation = true;
+
+    public bool mimicRotationX = false;
+
+    public bool mimicRotationY = false;
+
+    public bool mimicRotationZ = false;
+
+    public Vector3 localPositionOffset = Vector3.zero;
+
+    public Vector3 worldPositionOffset = Vector3.zero;
+
+    public Vector3 rotationOffset = Vector3.zero;
+
+    private Transform transformC;
+
+    public void Awake()
+    {
+        transformC = transform;
+    }
+
+    public void Update()
+    {
+        if (mimicRotation)
+        {
+            Vector3 rot = mimicTransform.rotation.eulerAngles + rotationOffset;
+
+            Quaternion q = transform.rotation;
+
+            q.eulerAngles = rot;
+
+            transform.rotation = q;
+        }
+        else
+        {
+            transform.eulerAngles = new Vector3(
+                (mimicRotationX) ? mimicTransform.eulerAngles.x : 0,
+                (mimicRotationY) ? mimicTransform.eulerAngles.y : 0,
+                (mimicRotationZ) ? mimicTransform.eulerAngles.z : 0) + rotationOffset;
+        }
+
+        if (mimicPosition)
+        {
+            transform.position = mimicTransform.position;
+        }
+        else
+        {
+            if (mimicPositionX)
+            {
+                var posX = mimicTransform.position.x;
+                Vector3 pos1 = transform.position;
+                pos1.x = posX;
+                transform.position = pos1;
+            }
+
+            if (mimicPositionY)
+            {
+                var posY = mimicTransform.position.y;
+                Vector3 pos2 = transform.position;
+                pos2.y = posY;
+                transform.position = pos2;
+            }
+
+            if (mimicPositionZ)
+            {
+                var posZ = mimicTransform.position.z;
+                Vector3 pos3 = transform.position;
+                pos3.z = posZ;
+                transform.position = pos3;
+            }
+        }
+
+        transform.position += (mimicTransform.rotation * localPositionOffset) + worldPositionOffset;
+    }
+
+    public void Main()
+    {
+    }
+}
