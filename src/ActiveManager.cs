@@ -55,6 +55,7 @@ public class ActiveManager : MonoBehaviour
 					yield return null;
 				}
 			}//for
+			yield return null;
 		}//while(true)
 	}
 	

@@ -1,0 +1,78 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+
+// The start: does the host's part (levels, frames, input) and prints what a player would see and hear.
+public static class Program
+{
+	static string lastScreen = "";
+
+	public static void Main(string[] args)
+	{
+		Scenes.Start(args.Length > 0 ? args[0] : "Title");
+		Frames(1);
+		string line;
+		while (!Application.quit && (line = Console.ReadLine()) != null)
+		{
+			var words = line.Trim().Split(' ', 2);
+			string arg = words.Length > 1 ? words[1] : "";
+			switch (words[0])
+			{
+				case "hold":
+					var axis = arg.Split(' ');
+					Input.SetAxis(axis[0], float.Parse(axis[1], CultureInfo.InvariantCulture));
+					break;
+				case "press": Input.Press(arg); Frames(1); break;
+				case "click": if (GUI.Click(arg)) Frames(1); else Console.WriteLine("no button: " + arg); break;
+				case "wait": Frames((int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) / Time.fixedDeltaTime)); break;
+				case "load": Application.LoadLevel(arg); Frames(1); break;
+				case "quit": return;
+				case "": break;
+				default: Console.WriteLine("commands: hold AXIS VALUE, press BUTTON, click TEXT, wait SECONDS, load LEVEL, quit"); break;
+			}
+		}
+	}
+
+	static void Frames(int count)
+	{
+		for (int i = 0; i < count && !Application.quit; i++)
+		{
+			Engine.Frame();
+			string screen = GUI.ScreenText();
+			if (screen != lastScreen && screen != "") Console.WriteLine("screen (" + Application.loadedLevelName + "):\n  " + screen.Replace("\n", "\n  "));
+			lastScreen = screen;
+			if (Time.frameCount % 50 == 0 && GameLevel.instance && GameLevel.instance.playerCar) Console.WriteLine(State());
+		}
+	}
+
+	public static string State()
+	{
+		var car = GameLevel.instance.playerCar;
+		var raptors = ((RaptorController[])UnityEngine.Object.FindObjectsOfType(typeof(RaptorController))).Count(r => r.alive);
+		var chain = car.GetComponent<TowChain>();
+		return FormattableString.Invariant($"t={Time.time:F0}s car {car.transform.position} speed {car.rigidbody.velocity.magnitude:F1} | raptors alive {raptors} dead {Watch.dead} caught {Watch.caught}")
+			+ $" | orbs {OrbManager.instance.CountOrbs()} | doors left {car.GetComponent<JeepDamage>().CountRemaining()} | chain {(chain.towEnd.gameObject.active ? "out" : "in")}"
+			+ (GameLevel.instance.gamePlaying ? "" : " | game over");
+	}
+}
+
+// Counts the raptors killed and caught, for the state line.
+public class Watch : MonoBehaviour
+{
+	public static int dead, caught;
+
+	public void Start()
+	{
+		dead = caught = 0;
+		Messenger.instance.Listen("enemy", this);
+		Messenger.instance.Listen("catcher", this);
+	}
+
+	public void _RaptorDeath() { dead++; }
+
+	public void _Catcher(MessageCatcher msg)
+	{
+		if (msg.catchable.GetComponent(typeof(RaptorPiece))) caught++;
+	}
+}

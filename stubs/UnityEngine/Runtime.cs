@@ -1,0 +1,29 @@
+// Stand-in for the UnityScript/Boo runtime (not their code): the helpers that the converted scripts call.
+using System;
+using System.Collections.Generic;
+
+namespace Boo.Lang.Runtime
+{
+	public static class RuntimeServices
+	{
+		public static int NormalizeArrayIndex(Array array, int index) => index < 0 ? index + array.Length : index;
+		public static object Coerce(object value, Type toType) => value;
+		public static float UnboxSingle(object value) => Convert.ToSingle(value);
+	}
+}
+
+namespace UnityScript.Lang
+{
+	public class Array
+	{
+		readonly List<object> items = new List<object>();
+		public int length => items.Count;
+		public void Add(object value) => items.Add(value);
+		public System.Array ToBuiltin(Type type)
+		{
+			var result = System.Array.CreateInstance(type, items.Count);
+			for (int i = 0; i < items.Count; i++) result.SetValue(items[i], i);
+			return result;
+		}
+	}
+}
