@@ -268,7 +268,7 @@ public static class Scenes
 		return ai;
 	}
 
-	// Body, head and tail: placeholders; with rigidbodies on a ragdoll's children only.
+	// Body, head and tail: placeholders; a ragdoll's have rigidbodies, its head and tail hang from its body as bones do.
 	static GameObject[] Parts(GameObject root, bool bodies) =>
 		new[] { ("Body", new Vector3(0, 1, 0)), ("Head", new Vector3(0, 1.6f, 0.9f)), ("Tail", new Vector3(0, 1.1f, -1.1f)) }.Select(p =>
 		{
@@ -278,6 +278,7 @@ public static class Scenes
 			{
 				part.AddComponent<Rigidbody>().mass = 2;
 				Box(part, new Vector3(0.6f, 0.6f, 0.8f));
+				if (p.Item1 != "Body") part.transform.parent = root.transform.Find("Body");
 			}
 			return part;
 		}).ToArray();
