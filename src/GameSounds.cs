@@ -46,7 +46,7 @@ public class GameSounds : MonoBehaviour {
 	public void _GameStart()
 	{
 		gameStarted = true;
-		endTime = GameLevel.instance.gameLength - gameEnd[0].length;
+		endTime = Time.time + GameLevel.instance.gameLength - gameEnd[0].length;
 	}
 	
 	public void _CarSpawned()
