@@ -24,7 +24,7 @@ public static class Program
 					Input.SetAxis(axis[0], float.Parse(axis[1], CultureInfo.InvariantCulture));
 					break;
 				case "press": Input.Press(arg); Frames(1); break;
-				case "click": if (GUI.Click(arg)) Frames(1); else Console.WriteLine("no button: " + arg); break;
+				case "click": if (GUI.Click(arg)) Frames(2); else Console.WriteLine("no button: " + arg); break;
 				case "wait": Frames((int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) / Time.fixedDeltaTime)); break;
 				case "load": Application.LoadLevel(arg); Frames(1); break;
 				case "quit": return;
@@ -38,8 +38,9 @@ public static class Program
 	{
 		for (int i = 0; i < count && !Application.quit; i++)
 		{
+			var textures = ((GUITexture[])UnityEngine.Object.FindObjectsOfType(typeof(GUITexture))).Where(t => t.enabled && t.color.a > 0).Select(t => "(" + (t.texture ? t.texture.name : t.name) + ")").ToArray();
 			Engine.Frame();
-			string screen = GUI.ScreenText();
+			string screen = string.Join("\n", textures.Append(GUI.ScreenText()).Where(s => s != ""));
 			if (screen != lastScreen && screen != "") Console.WriteLine("screen (" + Application.loadedLevelName + "):\n  " + screen.Replace("\n", "\n  "));
 			lastScreen = screen;
 			if (Time.frameCount % 50 == 0 && GameLevel.instance && GameLevel.instance.playerCar) Console.WriteLine(State());
