@@ -164,7 +164,7 @@ public static class Scenes
 		Renderer<MeshRenderer>(jeep);
 		var car = jeep.AddComponent<YCar>();
 		car.frontWheelSteering = car.rearWheelDrive = true;
-		car.centerOfMass = new Vector3(0, 0.2f, 0);
+		car.centerOfMass = new Vector3(0, -0.4f, 0);
 		car.centerOfMassChain = new Vector3(0, 0.2f, -1);
 		car.steeringWheel = Make("Steering Wheel", jeep.transform, new Vector3(-0.4f, 1.2f, 0.6f)).transform;
 		car.towPoint = Make("Tow Point", jeep.transform, new Vector3(0, 0.5f, -2.2f)).transform;
@@ -209,18 +209,18 @@ public static class Scenes
 		var damage = jeep.AddComponent<JeepDamage>();
 		Box(Make("Damage Left", jeep.transform, new Vector3(-1.05f, 0.6f, 0), 12), new Vector3(0.1f, 0.6f, 3));
 		Box(Make("Damage Right", jeep.transform, new Vector3(1.05f, 0.6f, 0), 12), new Vector3(0.1f, 0.6f, 3));
-		Box(Make("Bumper", jeep.transform, new Vector3(0, 0.6f, 2.05f), 12), new Vector3(2, 0.6f, 0.1f));
-		var doors = new[] { ("Door FL", -1f, 0.7f), ("Door FR", 1f, 0.7f), ("Door RL", -1f, -0.7f), ("Door RR", 1f, -0.7f), ("Hood", 0f, 1.9f) };
+		Box(Make("Bumper", jeep.transform, new Vector3(0, 0.6f, 2.05f), 12), new Vector3(1.2f, 0.6f, 0.1f));
+		var doors = new[] { ("Door FL", -1f, 0.7f), ("Door FR", 1f, 0.7f), ("Door RL", -1f, -0.7f), ("Door RR", 1f, -0.7f), ("Hood", 0f, 1.5f) };
 		damage.names = doors.Select(d => d.Item1).ToArray();
 		damage.doors = doors.Select(d => Make(d.Item1, jeep.transform, new Vector3(d.Item2, 0.7f, d.Item3), 12).transform).ToArray();
 		damage.damageDoors = doors.Select(d =>
 		{
 			var piece = Make(d.Item1 + " Damaged", null, Vector3.zero);
 			piece.AddComponent<Rigidbody>().mass = 0.5f;
-			Box(piece, new Vector3(0.1f, 0.6f, 1));
+			Box(piece, d.Item2 == 0 ? new Vector3(1.6f, 0.1f, 1) : new Vector3(0.1f, 0.6f, 1));
 			Renderer<MeshRenderer>(piece);
 			var hinge = piece.AddComponent<HingeJoint>();
-			hinge.breakForce = 60;
+			hinge.breakForce = 150;
 			return hinge;
 		}).ToArray();
 		(damage.leftSide, damage.rightSide, damage.front) = (new[] { 0, 2 }, new[] { 1, 3 }, new[] { 4 });
