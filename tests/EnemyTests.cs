@@ -137,7 +137,7 @@ public class EnemyTests
 	public void ARaptorRagdollThrownHighReportsFlyingThenItsAirTime()
 	{
 		var heard = Ram();
-		Play.Car.transform.position += new Vector3(20, 0, 0);
+		foreach (var t in Play.All<JeepDamagePiece>().Select(p => p.transform).Append(Play.Car.transform)) t.position += new Vector3(20, 0, 0);
 		Engine.Run(1);
 		foreach (var p in heard.Of<MessageRaptorDeath>()[0].ragdoll.pieces) p.rigidbodyC.velocity = new Vector3(0, 15, 5);
 		Engine.Run(3.5f);
