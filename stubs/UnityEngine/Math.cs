@@ -105,7 +105,7 @@ public struct Quaternion
 	public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
 	public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 	public static float Angle(Quaternion a, Quaternion b) => a == b ? 0 : MathF.Acos(MathF.Min(MathF.Abs(Dot(a, b)), 1)) * 2 * Mathf.Rad2Deg;
-	public static Quaternion Inverse(Quaternion q) => new(-q.x, -q.y, -q.z, q.w);
+	public static Quaternion Inverse(Quaternion q) { float n = Dot(q, q); return new(-q.x / n, -q.y / n, -q.z / n, q.w / n); }
 	public static Quaternion AngleAxis(float angle, Vector3 axis)
 	{
 		Vector3 n = axis.normalized; float h = angle * Mathf.Deg2Rad / 2, s = MathF.Sin(h);
