@@ -278,8 +278,8 @@ public static class Scenes
 			{
 				part.AddComponent<Rigidbody>().mass = 2;
 				Box(part, new Vector3(0.6f, 0.6f, 0.8f));
-				if (p.Item1 != "Body") part.transform.parent = root.transform.Find("Body");
 			}
+			if (p.Item1 != "Body") part.transform.parent = root.transform.Find("Body");
 			return part;
 		}).ToArray();
 

@@ -113,11 +113,11 @@ public class ViewTests
 		Random.seed = 1;
 		Engine.Run(0.1f);
 		var raptor = Play.All<RaptorController>()[0];
-		var head = raptor.transform.Find("Head");
+		var head = raptor.transform.Find("Body").Find("Head");
 		head.localRotation = Quaternion.Euler(30, 0, 0);
 		raptor.Killed(null, 20);
 		var rag = Play.All<RaptorRagdoll>()[0].transform;
-		Same(head.rotation, rag.Find("Head").rotation);
+		Same(head.rotation, rag.Find("Body").Find("Head").rotation);
 		Engine.Run(0.1f);
 		var shadow = Play.All<BlobShadowFollow>()[0];
 		Near(rag.position, P(shadow));
