@@ -528,7 +528,7 @@ namespace UnityEngine
 				bool engineType = t.Assembly == typeof(Engine).Assembly;
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || !(engineType || f.IsPublic) || (t == typeof(Behaviour) && f.Name != "enabledSelf") || t == typeof(MonoBehaviour)) continue;
+					if (f.IsDefined(typeof(NonSerializedAttribute)) || !(engineType || f.IsPublic) || (t == typeof(Behaviour) && f.Name != "enabledSelf") || t == typeof(MonoBehaviour)) continue;
 					f.SetValue(to, CopyValue(f.GetValue(from), f.FieldType, map, !engineType));
 				}
 			}
