@@ -35,7 +35,6 @@ namespace UnityEngine
 			Array.Copy(found, result, found.Length);
 			return (Object[])result;
 		}
-		public static Object Instantiate(Object original) => Engine.Clone(original, null, null);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Clone(original, position, rotation);
 	}
 
@@ -59,7 +58,6 @@ namespace UnityEngine
 		public static GameObject Prefab(string name) => new GameObject(name) { prefab = true };
 
 		internal bool inScene => !destroyed && !transform.root.gameObject.prefab;
-		internal bool activeInHierarchy => activeSelf;
 
 		public bool active
 		{
@@ -98,7 +96,7 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type type) => GetComponentsInChildren(type).FirstOrDefault();
 		internal IEnumerable<GameObject> Tree() => new[] { this }.Concat(transform.children.SelectMany(c => c.gameObject.Tree()));
 
-		public void SendMessage(string methodName, object value = null)
+		public void SendMessage(string methodName, object value)
 		{
 			foreach (var b in components.OfType<MonoBehaviour>().ToList()) Engine.Call(b, methodName, value);
 		}
@@ -118,12 +116,11 @@ namespace UnityEngine
 		public GameObject gameObject => owner;
 		public Transform transform => owner.transform;
 		public override string name { get => owner.name; set => owner.name = value; }
-		public string tag { get => owner.tag; set => owner.tag = value; }
+		public string tag { set => owner.tag = value; }
 		internal bool live => !destroyed && owner.inScene && owner.active;
 
 		public Component GetComponent(Type type) => owner.GetComponent(type);
 		public T GetComponent<T>() where T : Component => owner.GetComponent<T>();
-		public Component[] GetComponents(Type type) => owner.GetComponents(type);
 		public Component GetComponentInChildren(Type type) => owner.GetComponentInChildren(type);
 		public Component[] GetComponentsInChildren(Type type) => owner.GetComponentsInChildren(type);
 
@@ -171,8 +168,6 @@ namespace UnityEngine
 		internal Coroutine waitFor;
 	}
 
-	public enum Space { World, Self }
-
 	public class Transform : Component, IEnumerable
 	{
 		Vector3 localPos;
@@ -183,7 +178,7 @@ namespace UnityEngine
 
 		public Vector3 localPosition { get => localPos; set => localPos = value; }
 		public Quaternion localRotation { get => localRot; set => localRot = value; }
-		public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
+		public Vector3 localEulerAngles { get => localRot.eulerAngles; }
 		public Vector3 position { get => parentT ? parentT.TransformPoint(localPos) : localPos; set => localPos = parentT ? parentT.InverseTransformPoint(value) : value; }
 		public Quaternion rotation { get => parentT ? parentT.rotation * localRot : localRot; set => localRot = parentT ? Quaternion.Inverse(parentT.rotation) * value : value; }
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace UnityEngine {
 
-public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+public enum TextAnchor { UpperLeft, MiddleCenter, LowerCenter }
 public class GUIStyle {
     public TextAnchor alignment;
     public static implicit operator GUIStyle(string name) => new GUIStyle();

@@ -9,20 +9,12 @@ public struct Vector2
 {
 	public float x, y;
 	public Vector2(float x, float y) { this.x = x; this.y = y; }
-	public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.x + b.x, a.y + b.y);
-	public static Vector2 operator -(Vector2 a, Vector2 b) => new(a.x - b.x, a.y - b.y);
-	public static Vector2 operator *(Vector2 a, float d) => new(a.x * d, a.y * d);
-	public static Vector2 operator *(float d, Vector2 a) => a * d;
-	public static Vector2 operator /(Vector2 a, float d) => new(a.x / d, a.y / d);
-	public static implicit operator Vector2(Vector3 v) => new(v.x, v.y);
-	public static implicit operator Vector3(Vector2 v) => new(v.x, v.y, 0);
 }
 
 public struct Vector3
 {
 	public float x, y, z;
 	public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-	public Vector3(float x, float y) : this(x, y, 0) { }
 	public static Vector3 zero => new(0, 0, 0); public static Vector3 one => new(1, 1, 1);
 	public static Vector3 up => new(0, 1, 0); public static Vector3 down => new(0, -1, 0);
 	public static Vector3 forward => new(0, 0, 1); public static Vector3 back => new(0, 0, -1);
@@ -35,7 +27,6 @@ public struct Vector3
 	public float sqrMagnitude => x * x + y * y + z * z;
 	public float magnitude => MathF.Sqrt(sqrMagnitude);
 	public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-	public void Normalize() => this = normalized;
 	public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
 	public static Vector3 operator -(Vector3 a, Vector3 b) => new(a.x - b.x, a.y - b.y, a.z - b.z);
 	public static Vector3 operator -(Vector3 a) => new(-a.x, -a.y, -a.z);
@@ -68,8 +59,6 @@ public struct Vector3
 		Vector3 dir = Angle(c, t) * Mathf.Deg2Rad <= maxRadiansDelta ? t : Quaternion.AngleAxis(maxRadiansDelta * Mathf.Rad2Deg, axis) * c;
 		return dir * Mathf.MoveTowards(cm, tm, maxMagnitudeDelta);
 	}
-	public static Vector3 Project(Vector3 v, Vector3 n) { float d = Dot(n, n); return d < 1e-15f ? zero : n * (Dot(v, n) / d); }
-	public static Vector3 Scale(Vector3 a, Vector3 b) => new(a.x * b.x, a.y * b.y, a.z * b.z);
 	public static Vector3 Min(Vector3 a, Vector3 b) => new(MathF.Min(a.x, b.x), MathF.Min(a.y, b.y), MathF.Min(a.z, b.z));
 	public static Vector3 Max(Vector3 a, Vector3 b) => new(MathF.Max(a.x, b.x), MathF.Max(a.y, b.y), MathF.Max(a.z, b.z));
 }
@@ -81,9 +70,7 @@ public struct Vector4
 	public float this[int i]
 	{
 		get => i == 0 ? x : i == 1 ? y : i == 2 ? z : w;
-		set { if (i == 0) x = value; else if (i == 1) y = value; else if (i == 2) z = value; else w = value; }
 	}
-	public static Vector4 operator *(Vector4 a, float d) => new(a.x * d, a.y * d, a.z * d, a.w * d);
 	public static implicit operator Vector4(Vector3 v) => new(v.x, v.y, v.z, 0);
 	public static implicit operator Vector3(Vector4 v) => new(v.x, v.y, v.z);
 }
@@ -148,14 +135,6 @@ public struct Quaternion
 		if (d.w < 0) d = new(-d.x, -d.y, -d.z, -d.w);
 		return a * AngleAxis(2 * MathF.Acos(Mathf.Clamp(d.w, -1, 1)) * Mathf.Rad2Deg * Mathf.Clamp01(t), new Vector3(d.x, d.y, d.z));
 	}
-	public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-	{
-		t = Mathf.Clamp01(t) * (Dot(a, b) < 0 ? -1 : 1);
-		float s = 1 - MathF.Abs(t);
-		Quaternion q = new(a.x * s + b.x * t, a.y * s + b.y * t, a.z * s + b.z * t, a.w * s + b.w * t);
-		float n = MathF.Sqrt(Dot(q, q));
-		return new(q.x / n, q.y / n, q.z / n, q.w / n);
-	}
 }
 
 public struct Matrix4x4
@@ -177,7 +156,6 @@ public struct Matrix4x4
 	}
 	public Vector4 GetColumn(int i) => new(this[0, i], this[1, i], this[2, i], this[3, i]);
 	public void SetColumn(int i, Vector4 v) { for (int r = 0; r < 4; r++) this[r, i] = v[r]; }
-	public void SetRow(int i, Vector4 v) { for (int c = 0; c < 4; c++) this[i, c] = v[c]; }
 	public Vector3 MultiplyVector(Vector3 v) => new(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
 	public Vector3 MultiplyPoint3x4(Vector3 p) => MultiplyVector(p) + new Vector3(m03, m13, m23);
 	public Vector3 MultiplyPoint(Vector3 p) => MultiplyPoint3x4(p) / (m30 * p.x + m31 * p.y + m32 * p.z + m33);
@@ -187,10 +165,6 @@ public struct Matrix4x4
 		m.SetColumn(0, q * Vector3.right * s.x); m.SetColumn(1, q * Vector3.up * s.y); m.SetColumn(2, q * Vector3.forward * s.z);
 		m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
 		return m;
-	}
-	public Matrix4x4 transpose
-	{
-		get { Matrix4x4 t = new(); for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) t[i, j] = this[j, i]; return t; }
 	}
 	public Matrix4x4 inverse
 	{
@@ -221,13 +195,7 @@ public struct Color
 	public float r, g, b, a;
 	public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
 	public static Color white => new(1, 1, 1); public static Color black => new(0, 0, 0);
-	public static Color red => new(1, 0, 0); public static Color green => new(0, 1, 0); public static Color blue => new(0, 0, 1);
-	public static Color gray => new(0.5f, 0.5f, 0.5f); public static Color yellow => new(1, 0.92f, 0.016f);
-	public static Color clear => new(0, 0, 0, 0);
 	public static Color Lerp(Color x, Color y, float t) => new(Mathf.Lerp(x.r, y.r, t), Mathf.Lerp(x.g, y.g, t), Mathf.Lerp(x.b, y.b, t), Mathf.Lerp(x.a, y.a, t));
-	public static Color operator *(Color c, float d) => new(c.r * d, c.g * d, c.b * d, c.a * d);
-	public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
-	public static bool operator !=(Color x, Color y) => !(x == y);
 }
 
 public struct Rect
@@ -238,7 +206,6 @@ public struct Rect
 	public static Rect MinMaxRect(float xMin, float yMin, float xMax, float yMax) => new(xMin, yMin, xMax - xMin, yMax - yMin);
 	public Vector2 center => new(x + width / 2, y + height / 2);
 	public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
-	public bool Contains(Vector3 p) => Contains((Vector2)p);
 }
 
 public struct Ray
@@ -252,40 +219,24 @@ public struct Bounds
 {
 	public Vector3 center, extents;
 	public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size / 2; }
-	public Vector3 size { get => extents * 2; set => extents = value / 2; }
-	public Vector3 min => center - extents; public Vector3 max => center + extents;
-	public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
-	public bool Intersects(Bounds o) => min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z;
-	public void Encapsulate(Vector3 p)
-	{
-		Vector3 lo = Vector3.Min(min, p), hi = Vector3.Max(max, p);
-		center = (lo + hi) / 2; extents = (hi - lo) / 2;
-	}
 }
 
 public static class Mathf
 {
-	public const float PI = MathF.PI, Deg2Rad = PI / 180, Rad2Deg = 180 / PI, Infinity = float.PositiveInfinity, Epsilon = float.Epsilon;
-	public static float Abs(float f) => MathF.Abs(f); public static int Abs(int i) => Math.Abs(i);
+	public const float PI = MathF.PI, Deg2Rad = PI / 180, Rad2Deg = 180 / PI, Infinity = float.PositiveInfinity;
+	public static float Abs(float f) => MathF.Abs(f);
 	public static float Min(float a, float b) => MathF.Min(a, b); public static int Min(int a, int b) => Math.Min(a, b);
-	public static float Max(float a, float b) => MathF.Max(a, b); public static int Max(int a, int b) => Math.Max(a, b);
+	public static float Max(float a, float b) => MathF.Max(a, b);
 	public static float Clamp(float v, float lo, float hi) => v < lo ? lo : v > hi ? hi : v;
-	public static int Clamp(int v, int lo, int hi) => v < lo ? lo : v > hi ? hi : v;
 	public static float Clamp01(float v) => Clamp(v, 0, 1);
 	public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 	public static float Repeat(float t, float length) => Clamp(t - MathF.Floor(t / length) * length, 0, length);
 	public static float DeltaAngle(float a, float b) { float d = Repeat(b - a, 360); return d > 180 ? d - 360 : d; }
 	public static float LerpAngle(float a, float b, float t) => a + DeltaAngle(a, b) * Clamp01(t);
 	public static float MoveTowards(float a, float b, float maxDelta) => MathF.Abs(b - a) <= maxDelta ? b : a + MathF.Sign(b - a) * maxDelta;
-	public static float Sqrt(float f) => MathF.Sqrt(f); public static float Pow(float f, float p) => MathF.Pow(f, p);
-	public static float Sin(float f) => MathF.Sin(f); public static float Cos(float f) => MathF.Cos(f); public static float Tan(float f) => MathF.Tan(f);
-	public static float Asin(float f) => MathF.Asin(f); public static float Acos(float f) => MathF.Acos(f);
-	public static float Atan2(float y, float x) => MathF.Atan2(y, x);
+	public static float Sqrt(float f) => MathF.Sqrt(f);
+	public static float Tan(float f) => MathF.Tan(f);
 	public static float Sign(float f) => f >= 0 ? 1 : -1;
-	public static float Floor(float f) => MathF.Floor(f); public static float Ceil(float f) => MathF.Ceiling(f); public static float Round(float f) => MathF.Round(f);
-	public static int FloorToInt(float f) => (int)MathF.Floor(f); public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
-	public static int RoundToInt(float f) => (int)MathF.Round(f);
-	public static bool Approximately(float a, float b) => MathF.Abs(b - a) < MathF.Max(1e-6f * MathF.Max(MathF.Abs(a), MathF.Abs(b)), 1e-44f);
 }
 
 public static class Random
@@ -295,8 +246,4 @@ public static class Random
 	public static float value => rng.NextSingle();
 	public static float Range(float min, float max) => min + (max - min) * value;
 	public static int Range(int min, int max) => min < max ? rng.Next(min, max) : min;
-	public static Vector3 insideUnitSphere
-	{
-		get { Vector3 v; do v = new(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1); return v; }
-	}
 }

@@ -14,7 +14,7 @@ public class Renderer : Component {
     }
 }
 public class MeshRenderer : Renderer {}
-public enum SkinQuality { Auto, Bone1, Bone2, Bone4 }
+public enum SkinQuality { Auto, Bone4 }
 public class SkinnedMeshRenderer : Renderer {
     public Transform[] bones = new Transform[0];
     public Mesh sharedMesh;
@@ -23,7 +23,7 @@ public class SkinnedMeshRenderer : Renderer {
 }
 public class MeshFilter : Component { public Mesh mesh; }
 
-public struct BoneWeight { public int boneIndex0, boneIndex1, boneIndex2, boneIndex3; public float weight0, weight1, weight2, weight3; }
+public struct BoneWeight { public int boneIndex0, boneIndex1, boneIndex2, boneIndex3; }
 
 public class Mesh : Object {
     public Vector3[] vertices, normals;
@@ -75,7 +75,7 @@ public class Shader : Object {
 
 public class Texture : Object { public int width, height; }
 public class Texture2D : Texture { public Texture2D(int w, int h) { width = w; height = h; } }
-public enum RenderTextureFormat { ARGB32, Depth, Default }
+public enum RenderTextureFormat { ARGB32, Default }
 public class RenderTexture : Texture {
     public int depth;
     public RenderTextureFormat format;
@@ -92,8 +92,8 @@ public static class Graphics {
     public static void Blit(RenderTexture src, RenderTexture dst, Material mat = null, int pass = -1) { blits++; lastMaterial = mat; }
 }
 
-public enum CameraClearFlags { Skybox = 1, SolidColor, Depth, Nothing }
-public enum DepthTextureMode { None, Depth, DepthNormals }
+public enum CameraClearFlags { Skybox = 1 }
+public enum DepthTextureMode { None, DepthNormals }
 public class Camera : Behaviour {
     public float fieldOfView = 60, nearClipPlane = 0.3f, aspectSet;
     public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
@@ -139,7 +139,7 @@ public class ParticleEmitter : Behaviour {
 public class ParticleRenderer : Renderer { public float uvAnimationCycles; }
 
 public enum AnimationBlendMode { Blend, Additive }
-public enum WrapMode { Default, Once, Loop, PingPong = 4, ClampForever = 8 }
+public enum WrapMode { Default, ClampForever = 8 }
 public class AnimationState {
     public string name;
     public int layer;
@@ -159,7 +159,7 @@ public class Animation : Behaviour {
 
 public class AudioClip : Object {
     public float length;
-    public AudioClip(string name = null, float length = 0) { this.name = name; this.length = length; }
+    public AudioClip(string name, float length) { this.name = name; this.length = length; }
 }
 public class AudioSource : Behaviour {
     public static List<string> played = new List<string>();   // each sound as printed
@@ -167,7 +167,7 @@ public class AudioSource : Behaviour {
     public float volume = 1, pitch = 1;
     public bool isPlaying;
     public void Play() { if (enabled && live && Print(clip, volume, transform.position)) isPlaying = true; }
-    public static void PlayClipAtPoint(AudioClip c, Vector3 at, float v = 1) => Print(c, v, at);
+    public static void PlayClipAtPoint(AudioClip c, Vector3 at, float v) => Print(c, v, at);
     static bool Print(AudioClip c, float v, Vector3 at) {
         if (!c) return false;
         var s = FormattableString.Invariant($"sound: {c.name} vol {v:0.##} at ({at.x:F1}, {at.y:F1}, {at.z:F1})");
