@@ -116,7 +116,7 @@ namespace UnityEngine
 		public GameObject gameObject => owner;
 		public Transform transform => owner.transform;
 		public override string name { get => owner.name; set => owner.name = value; }
-		public string tag { set => owner.tag = value; }
+		public string tag { get => owner.tag; set => owner.tag = value; }
 		internal bool live => !destroyed && owner.inScene && owner.active;
 
 		public Component GetComponent(Type type) => owner.GetComponent(type);
@@ -178,7 +178,7 @@ namespace UnityEngine
 
 		public Vector3 localPosition { get => localPos; set => localPos = value; }
 		public Quaternion localRotation { get => localRot; set => localRot = value; }
-		public Vector3 localEulerAngles { get => localRot.eulerAngles; }
+		public Vector3 localEulerAngles => localRot.eulerAngles;
 		public Vector3 position { get => parentT ? parentT.TransformPoint(localPos) : localPos; set => localPos = parentT ? parentT.InverseTransformPoint(value) : value; }
 		public Quaternion rotation { get => parentT ? parentT.rotation * localRot : localRot; set => localRot = parentT ? Quaternion.Inverse(parentT.rotation) * value : value; }
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
