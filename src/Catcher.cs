@@ -69,9 +69,9 @@ public class Catcher : MonoBehaviour
 		RaptorPiece[] pieces = rp.ragdollController.pieces;
 		for (int i = 0; i < pieces.Length; i++)
 		{
-			rp.rigidbodyC.useGravity = false;
-			rp.rigidbodyC.drag = (float)30;
-			rp.rigidbodyC.angularDrag = (float)20;
+			pieces[i].rigidbodyC.useGravity = false;
+			pieces[i].rigidbodyC.drag = (float)30;
+			pieces[i].rigidbodyC.angularDrag = (float)20;
 			pieceCatchable = (Catchable)pieces[i].GetComponent(typeof(Catchable));
 			pieceCatchable.caught = true;
 			UnityEngine.Object.Destroy(pieces[i].GetComponent(typeof(Towable)));
@@ -93,9 +93,9 @@ public class Catcher : MonoBehaviour
 		Catchable pieceCatchable = null;
 		for (int i = 0; i < pieces.Length; i++)
 		{
-			pp.rigidbodyC.useGravity = false;
-			pp.rigidbodyC.drag = (float)30;
-			pp.rigidbodyC.angularDrag = (float)20;
+			pieces[i].rigidbodyC.useGravity = false;
+			pieces[i].rigidbodyC.drag = (float)30;
+			pieces[i].rigidbodyC.angularDrag = (float)20;
 			pieceCatchable = (Catchable)pieces[i].GetComponent(typeof(Catchable));
 			pieceCatchable.caught = true;
 			UnityEngine.Object.Destroy(pieces[i].GetComponent(typeof(Towable)));
