@@ -165,7 +165,7 @@ public static class Scenes
 		var car = jeep.AddComponent<YCar>();
 		car.frontWheelSteering = car.rearWheelDrive = true;
 		car.centerOfMass = new Vector3(0, 0.2f, 0);
-		car.centerOfMassChain = new Vector3(0, 0.2f, -1);
+		car.centerOfMassChain = new Vector3(0, 0, -0.3f);
 		car.steeringWheel = Make("Steering Wheel", jeep.transform, new Vector3(-0.4f, 1.2f, 0.6f)).transform;
 		car.towPoint = Make("Tow Point", jeep.transform, new Vector3(0, 0.5f, -2.2f)).transform;
 

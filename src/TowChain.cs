@@ -4,7 +4,7 @@ using UnityEngine;
 public class TowChain : MonoBehaviour
 {
 	public TowEnd towEnd;
-	public float breakForce = 400;
+	public float breakForce = 3000;
 	[HideInInspector] public bool deployed;
 
 	public void Update()
