@@ -215,12 +215,6 @@ public struct Ray
 	public Vector3 GetPoint(float distance) => origin + direction * distance;
 }
 
-public struct Bounds
-{
-	public Vector3 center, extents;
-	public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size / 2; }
-}
-
 public static class Mathf
 {
 	public const float PI = MathF.PI, Deg2Rad = PI / 180, Rad2Deg = 180 / PI, Infinity = float.PositiveInfinity;
