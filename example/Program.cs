@@ -8,9 +8,13 @@ public static class Program
 {
 	static string lastScreen = "";
 
-	public static void Main(string[] args)
+	// The game's first level, where the licence check stands.
+	public static void Main() => Play("Logos");
+
+	// Starts the levels at `level`, then runs the typed lines until quit or the end of input: tests and tries begin here.
+	public static void Play(string level)
 	{
-		Scenes.Start(args.Length > 0 ? args[0] : "Title");
+		Scenes.Start(level);
 		Frames(1);
 		string line;
 		while (!Application.quit && (line = Console.ReadLine()) != null)
@@ -26,10 +30,9 @@ public static class Program
 				case "press": Input.Press(arg); Frames(1); break;
 				case "click": if (GUI.Click(arg)) Frames(2); else Console.WriteLine("no button: " + arg); break;
 				case "wait": Frames((int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) / Time.fixedDeltaTime)); break;
-				case "load": Application.LoadLevel(arg); Frames(1); break;
 				case "quit": return;
 				case "": break;
-				default: Console.WriteLine("commands: hold AXIS VALUE, press BUTTON, click TEXT, wait SECONDS, load LEVEL, quit"); break;
+				default: Console.WriteLine("commands: hold AXIS VALUE, press BUTTON, click TEXT, wait SECONDS, quit"); break;
 			}
 		}
 	}

@@ -27,29 +27,36 @@ public class LoopTests
 		Engine.Frame();
 	}
 
-	static string Start(string input, params string[] args)
+	static string Start(string input, Action start)
 	{
 		Engine.Reset();
 		var output = new StringWriter();
 		var console = Console.Out;
 		Console.SetOut(output);
 		Console.SetIn(new StringReader(input + "quit\n"));
-		Program.Main(args);
+		start();
 		Console.SetOut(console);
 		return output.ToString();
 	}
 
 	[Fact]
-	public void TheStartPlaysTypedCommandsAndStaysOnTheLogos()
+	public void TheStartShowsTheLogosAndStaysThere()
 	{
-		var text = Start("click Credits\nclick Back to Title\nclick Play Game\nhold Speed 1\nwait 5\n");
+		var text = Start("wait 5\nclick Play Game\nload Game\nwait 5\n", Program.Main);
+		Assert.StartsWith("screen (Logos):\n  (Partner Logo)\n  (Flashbang Logo)\nno button: Play Game\n", text);
+		Assert.Equal("Logos", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void PlayRunsTypedCommandsFromTheTitle()
+	{
+		var text = Start("click Credits\nclick Back to Title\nclick Play Game\nhold Speed 1\nwait 5\n", () => Program.Play("Title"));
 		Assert.Contains("(credits)", text);
 		var speeds = Regex.Matches(text, @"speed (\S+)").Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
 		Assert.Equal(5, speeds.Length);
 		Assert.Equal(speeds.OrderBy(s => s).Distinct(), speeds);
 		Assert.True(Play.Car.transform.position.z > Scenes.carStart.z + 50);
 		Assert.Contains(Play.All<RaptorController>(), r => Vector3.Distance(r.transform.position, Scenes.carStart) < 100);
-		Assert.Equal("screen (Logos):\n  (Partner Logo)\n  (Flashbang Logo)\n", Start("wait 2\n", "Logos"));
 	}
 
 	[Fact]
