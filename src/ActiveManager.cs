@@ -38,8 +38,8 @@ public class ActiveManager : MonoBehaviour
 				dif = ( components[i].transform.position - center.position ).sqrMagnitude;
 				if( components[i].enabled && dif > sqrThreshOff )
 				{
-					components[i].gameObject.active = false;
 					components[i].enabled = false;
+					components[i].gameObject.active = false;
 				}
 				else if( !components[i].enabled && dif < sqrThreshOn )
 				{

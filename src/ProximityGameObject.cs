@@ -12,7 +12,7 @@ public class ProximityGameObject : MonoBehaviour
 	{
 		ActiveManager.instance.Register( this );
 		started = true;
-		if( startDisabled ) OnDisable();
+		if( startDisabled ) enabled = false;
 	}
 	
 	public void OnEnable()

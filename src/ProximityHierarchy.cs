@@ -11,7 +11,7 @@ public class ProximityHierarchy : MonoBehaviour
 	{
 		ActiveManager.instance.Register( this );
 		started = true;
-		if( startDisabled ) OnDisable();
+		if( startDisabled ) enabled = false;
 	}
 	
 	public void OnEnable()

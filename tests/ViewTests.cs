@@ -141,7 +141,10 @@ public class ViewTests
 		var near = Put<MeshRenderer>(null, Scenes.carStart + V(0, 0, 300)).gameObject.AddComponent<ProximityEnabler>();
 		var part = near.gameObject.AddComponent<Projector>();
 		near.componentsToEnable = new[] { part };
+		var switched = new[] { Put<Transform>().gameObject, Put<Transform>().gameObject };
+		Put<ProximityGameObject>(p => p.gameObjectsToEnable = switched, Scenes.carStart + V(0, 0, 10));
 		Engine.Run(0.3f);
+		True(switched.All(g => g.active));
 		False(On(trees) || On(trees.GetChild(0)) || On(near));
 		var car = Play.Car.transform;
 		car.position += V(0, 0, 200);
@@ -151,9 +154,14 @@ public class ViewTests
 		False(near.renderer.enabled || part.enabled);
 		Engine.Run(0.3f);
 		True(near.renderer.enabled && part.enabled);
-		car.position -= V(0, 0, 200);
+		var raptor = Play.All<RaptorController>()[0].GetComponentsInChildren(typeof(Renderer)).Cast<Renderer>().ToArray();
+		NotEmpty(raptor);
+		car.position = Scenes.carStart + V(-400, 0, 0);
 		Engine.Run(0.3f);
-		False(On(trees) || On(near));
+		False(On(trees) || On(trees.GetChild(0)) || On(near) || switched.Any(g => g.active) || raptor.Any(r => r.enabled));
+		car.position = Scenes.carStart + V(0, 0, 150);
+		Engine.Run(0.3f);
+		True(On(trees.GetChild(0)) && switched.All(g => g.active) && raptor.All(r => r.enabled));
 	}
 
 	[Fact]
