@@ -315,7 +315,7 @@ public static class Scenes
 	{
 		var shadow = Make("Blob Shadow", null, Vector3.zero).AddComponent<BlobShadowFollow>();
 		shadow.reference = Make("Reference", shadow.transform, Vector3.zero).transform;
-		var projector = Make("Projector", shadow.reference, new Vector3(0, 2, 0));
+		var projector = Make("Projector", shadow.reference, new Vector3(0, 0, -2));
 		projector.AddComponent<Projector>();
 		projector.AddComponent<BlobShadowLayers>();
 		shadow.projector = projector.transform;

@@ -121,6 +121,7 @@ public class ViewTests
 		Engine.Run(0.1f);
 		var shadow = Play.All<BlobShadowFollow>()[0];
 		Near(rag.position, P(shadow));
+		Near(rag.position + V(0, 2, 0), P(shadow.projector));
 		Same(Quaternion.Euler(90, rag.eulerAngles.y, 0), shadow.projector.rotation);
 		Equal(~(1 << 9), shadow.projector.GetComponent<Projector>().ignoreLayers);
 		shadow.enabled = false;
