@@ -159,10 +159,10 @@ public class ViewTests
 		NotEmpty(raptor);
 		car.position = Scenes.carStart + V(-400, 0, 0);
 		Engine.Run(0.3f);
-		False(On(trees) || On(trees.GetChild(0)) || On(near) || switched.Any(g => g.active) || raptor.Any(r => r.enabled));
+		False(On(trees) || On(trees.GetChild(0)) || On(near) || part.enabled || switched.Any(g => g.active) || raptor.Any(r => r.enabled));
 		car.position = Scenes.carStart + V(0, 0, 150);
 		Engine.Run(0.3f);
-		True(On(trees.GetChild(0)) && switched.All(g => g.active) && raptor.All(r => r.enabled));
+		True(On(trees.GetChild(0)) && part.enabled && switched.All(g => g.active) && raptor.All(r => r.enabled));
 	}
 
 	[Fact]
