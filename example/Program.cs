@@ -25,11 +25,12 @@ public static class Program
 			{
 				case "hold":
 					var axis = arg.Split(' ');
-					Input.SetAxis(axis[0], float.Parse(axis[1], CultureInfo.InvariantCulture));
+					if (axis.Length == 2 && float.TryParse(axis[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float value)) Input.SetAxis(axis[0], value);
+					else Console.WriteLine("hold AXIS VALUE");
 					break;
 				case "press": Input.Press(arg); Frames(1); break;
 				case "click": if (GUI.Click(arg)) Frames(2); else Console.WriteLine("no button: " + arg); break;
-				case "wait": Frames((int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) / Time.fixedDeltaTime)); break;
+				case "wait": if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds)) Frames((int)Math.Round(seconds / Time.fixedDeltaTime)); else Console.WriteLine("wait SECONDS"); break;
 				case "quit": return;
 				case "": break;
 				default: Console.WriteLine("commands: hold AXIS VALUE, press BUTTON, click TEXT, wait SECONDS, quit"); break;

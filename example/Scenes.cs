@@ -146,9 +146,9 @@ public static class Scenes
 		catcher.AddComponent<RadarObject>();
 		catcher.AddComponent<Catcher>().floatTarget = Make("Float Target", catcher.transform, new Vector3(0, 8, 0)).transform;
 
-		var orbiter = Placed("Pteranodon Orbit", carStart + new Vector3(0, 8, 30)).AddComponent<Orbiter>();
+		var orbiter = Pteranodon(carStart + new Vector3(12, 8, 30)).gameObject.AddComponent<Orbiter>();
 		orbiter.speed = 20;
-		orbiter.target = Pteranodon(carStart + new Vector3(12, 8, 30));
+		orbiter.target = Placed("Pteranodon Orbit", carStart + new Vector3(0, 8, 30)).transform;
 
 		new GameObject("Watch").AddComponent<Watch>();
 		var trees = Placed("Far Trees", carStart + new Vector3(0, 0, 300)).AddComponent<ProximityHierarchy>();

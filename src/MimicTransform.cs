@@ -31,6 +31,8 @@ public class MimicTransform : MonoBehaviour
 
     private Transform transformC;
 
+    private Vector3 appliedOffset = Vector3.zero;
+
     public void Awake()
     {
         transformC = transform;
@@ -55,6 +57,8 @@ public class MimicTransform : MonoBehaviour
                 (mimicRotationY) ? mimicTransform.eulerAngles.y : 0,
                 (mimicRotationZ) ? mimicTransform.eulerAngles.z : 0) + rotationOffset;
         }
+
+        transform.position -= appliedOffset;
 
         if (mimicPosition)
         {
@@ -87,7 +91,8 @@ public class MimicTransform : MonoBehaviour
             }
         }
 
-        transform.position += (mimicTransform.rotation * localPositionOffset) + worldPositionOffset;
+        appliedOffset = (mimicTransform.rotation * localPositionOffset) + worldPositionOffset;
+        transform.position += appliedOffset;
     }
 
     public void Main()

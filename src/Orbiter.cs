@@ -51,7 +51,7 @@ public class Orbiter : MonoBehaviour
         if (!target) return;
         Quaternion orgRotation = transformC.rotation;
 
-        target.RotateAround(transformC.position, axis, speed * Time.deltaTime);
+        transformC.RotateAround(target.position, axis, speed * Time.deltaTime);
 
         if (preserveOrientation)
         {

@@ -31,6 +31,7 @@ public class PteranodonRagdoll : MonoBehaviour {
 			child.towable = towable;
 			pieces[i++] = piece;
 		}
+		System.Array.Resize(ref pieces, i);
 
 		SetRagdollEnabled(true);
 

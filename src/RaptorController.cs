@@ -266,14 +266,14 @@ public class RaptorController : MonoBehaviour {
 		Vector3 wanderSteer = Vector3.zero;
 
 		//behaviors involving neighbors
-	    if (neighbors[0] != null)
+	    if (System.Array.Exists(neighbors, n => n != null && n.alive))
 	    {
 	    	int neighborCount = 0;
 		    foreach (RaptorController neighbor in neighbors)
 		    {
 		    	if (neighbor != null && neighbor.alive)
 		    	{
-		    		alignmentSteer += neighbor.transformC.forward - neighbor.transformC.position;//alignment (desired direction is averaged between all neighbors)
+		    		alignmentSteer += neighbor.transformC.forward;//alignment (desired direction is averaged between all neighbors)
 
 		    		Vector3 closingDistance = neighbor.transformC.position - transformC.position;
 		    		if (closingDistance.sqrMagnitude < crowdDistance*crowdDistance)

@@ -41,6 +41,7 @@ public class RaptorRagdoll : MonoBehaviour
             tempC.towable = towable;
             pieces[counter++] = tempP;
         }
+        Array.Resize(ref pieces, counter);
         SetRagdollEnabled(true);
 
         BlobShadowFollow shadow = (BlobShadowFollow)Instantiate(GlobalGame.instance.prefabShadowRaptor, transformC.position, transformC.rotation);

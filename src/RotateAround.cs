@@ -16,7 +16,7 @@ public class RotateAround : MonoBehaviour
 
 	public void LateUpdate()
 	{
-		transform.RotateAround(target.position, axis, speed * (Time.deltaTime / Time.timeScale));
+		transform.RotateAround(target.position, axis, speed * (Time.timeScale > 0 ? Time.deltaTime / Time.timeScale : 0));
 
 		var targetY = target.position.y + height;
 

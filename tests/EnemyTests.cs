@@ -98,6 +98,22 @@ public class EnemyTests
 	}
 
 	[Fact]
+	public void ARaptorAlignsWithItsNeighboursHeading()
+	{
+		Start();
+		var at = Scenes.carStart + new Vector3(100, 0, 0);
+		GameLevel.instance.RaptorSpawn(at, Quaternion.identity);
+		GameLevel.instance.RaptorSpawn(at + new Vector3(5, 0, 0), Quaternion.Euler(0, 90, 0));
+		Engine.Frame();
+		var pair = Play.All<RaptorController>().Where(r => Vector3.Distance(r.transform.position, at) < 10).OrderBy(r => r.transform.position.x).ToArray();
+		var raptor = pair[0];
+		(raptor.fleeWeight, raptor.separationWeight, raptor.cohesionWeight, raptor.obstacleWeight, raptor.wanderWeight) = (0, 0, 0, 0, 0);
+		var want = pair[1].transform.forward - raptor.transform.forward;
+		want.y = 0;
+		Assert.True(Vector3.Distance(want.normalized, raptor.ApplySteering()) < 0.01f);
+	}
+
+	[Fact]
 	public void RammingARaptorKillsItWithSoundsAndFeathers()
 	{
 		var heard = Ram();
@@ -171,6 +187,23 @@ public class EnemyTests
 		Engine.Frame();
 		Assert.Single(heard.Of<MessagePteranodonDeath>());
 		Assert.Single(Play.All<PteranodonRagdoll>());
+	}
+
+	[Fact]
+	public void RagdollsWhoseRootHasABodyTooSkipItAndCastAShadow()
+	{
+		Start();
+		Engine.Run(0.5f);
+		var raptor = Play.All<RaptorController>()[0];
+		var ptera = Play.All<PteranodonController>().Single();
+		raptor.ragdollPrefab.gameObject.AddComponent<Rigidbody>();
+		ptera.ragdollPrefab.gameObject.AddComponent<Rigidbody>();
+		raptor.Killed(null, 0);
+		ptera.Killed(null, 0);
+		Engine.Run(1);
+		Assert.Equal(3, Play.All<RaptorRagdoll>().Single().pieces.Count(p => p));
+		Assert.Equal(3, Play.All<PteranodonRagdoll>().Single().pieces.Count(p => p));
+		Assert.Equal(2, Play.All<BlobShadowFollow>().Length);
 	}
 
 	[Fact]
