@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -47,7 +48,6 @@ public static class Program
 			string screen = string.Join("\n", textures.Append(GUI.ScreenText()).Where(s => s != ""));
 			if (screen != lastScreen && screen != "") Console.WriteLine("screen (" + Application.loadedLevelName + "):\n  " + screen.Replace("\n", "\n  "));
 			lastScreen = screen;
-			if (Time.frameCount % 50 == 0 && GameLevel.instance && GameLevel.instance.playerCar) Console.WriteLine(State());
 		}
 	}
 
@@ -62,16 +62,21 @@ public static class Program
 	}
 }
 
-// Counts the raptors killed and caught, for the state line.
+// Counts the raptors killed and caught, and prints the state line each second of the game level.
 public class Watch : MonoBehaviour
 {
 	public static int dead, caught;
 
-	public void Start()
+	public IEnumerator Start()
 	{
 		dead = caught = 0;
 		Messenger.instance.Listen("enemy", this);
 		Messenger.instance.Listen("catcher", this);
+		while (true)
+		{
+			yield return new WaitForSeconds(1);
+			Console.WriteLine(Program.State());
+		}
 	}
 
 	public void _RaptorDeath() { dead++; }

@@ -50,7 +50,7 @@ public class LoopTests
 	[Fact]
 	public void PlayRunsTypedCommandsFromTheTitle()
 	{
-		var text = Start("click Credits\nclick Back to Title\nclick Play Game\nhold Speed 1\nwait 5\n", () => Program.Play("Title"));
+		var text = Start("click Credits\nclick Back to Title\nclick Play Game\nhold Speed 1\nwait 5.5\n", () => Program.Play("Title"));
 		Assert.Contains("(credits)", text);
 		var speeds = Regex.Matches(text, @"speed (\S+)").Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
 		Assert.Equal(5, speeds.Length);
