@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -25,11 +24,8 @@ public class CombineSkinnedMeshes : MonoBehaviour
         Matrix4x4[] bindposes = newMesh.bindposes;
         for (int i = 0; i < addMesh.bindposes.Length; i++)
         {
-            bindposes[(int) Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(bindposes,
-                    i + baseMesh.bindposes.Length)] =
-                (bindposes[
-                    (int) Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(bindposes,
-                        i + baseMesh.bindposes.Length)] * transform.root.localToWorldMatrix);
+            bindposes[i + baseMesh.bindposes.Length] =
+                bindposes[i + baseMesh.bindposes.Length] * transform.root.localToWorldMatrix;
         }
 
         newMesh.bindposes = bindposes;
@@ -44,31 +40,23 @@ public class CombineSkinnedMeshes : MonoBehaviour
         skinnedMeshRenderers = new SkinnedMeshRenderer[transform.childCount];
         skinnedMeshes = new Mesh[transform.childCount];
         int i = 0;
-        System.Collections.IEnumerator enumerator1 = transform.GetEnumerator();
-        while (enumerator1.MoveNext())
+        foreach (Transform currentTransform in transform)
         {
-            Transform currentTransform =
-                (Transform) Boo.Lang.Runtime.RuntimeServices.Coerce(enumerator1.Current, typeof(Transform));
-            skinnedMeshRenderers[(int) Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(skinnedMeshRenderers, i)] =
+            skinnedMeshRenderers[i] =
                 (SkinnedMeshRenderer) currentTransform.GetComponentInChildren(typeof(SkinnedMeshRenderer));
-            skinnedMeshes[(int) Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(skinnedMeshes, i)] =
-                skinnedMeshRenderers[(int) Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(skinnedMeshRenderers, i)]
-                    .sharedMesh;
+            skinnedMeshes[i] = skinnedMeshRenderers[i].sharedMesh;
             i = i + 1;
         }
 
-        var baseMesh = skinnedMeshes[(int) Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(skinnedMeshes, 0)];
-        SkinnedMeshRenderer baseSMR =
-            skinnedMeshRenderers[(int) Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(skinnedMeshRenderers, 0)];
+        var baseMesh = skinnedMeshes[0];
+        SkinnedMeshRenderer baseSMR = skinnedMeshRenderers[0];
         Mesh addMesh = null;
         SkinnedMeshRenderer addSMR = null;
         for (i = 1; i < skinnedMeshes.Length; i++)
         {
             Mesh newMesh = new Mesh();
-            addMesh = skinnedMeshes[(int) Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(skinnedMeshes, i)];
-            addSMR =
-                skinnedMeshRenderers[
-                    (int) Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(skinnedMeshRenderers, i)];
+            addMesh = skinnedMeshes[i];
+            addSMR = skinnedMeshRenderers[i];
             ConcatenateSkinnedMeshes(newMesh, baseMesh, baseSMR, addMesh, addSMR);
             baseMesh = newMesh;
         }

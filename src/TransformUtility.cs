@@ -8,11 +8,8 @@ public class TransformUtility : MonoBehaviour
 	{
 		dst.position = src.position;
 		dst.rotation = src.rotation;
-		Transform child = null;
-		System.Collections.IEnumerator enumerator1 = dst.GetEnumerator();
-		while (enumerator1.MoveNext())
+		foreach (Transform child in dst)
 		{
-			child = (Transform)Boo.Lang.Runtime.RuntimeServices.Coerce(enumerator1.Current, typeof(Transform));
 			Transform curSrc = src.Find(child.name);
 			if (curSrc)
 			{

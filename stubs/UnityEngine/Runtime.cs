@@ -6,8 +6,6 @@ namespace Boo.Lang.Runtime
 {
 	public static class RuntimeServices
 	{
-		public static int NormalizeArrayIndex(Array array, int index) => index < 0 ? index + array.Length : index;
-		public static object Coerce(object value, Type toType) => value;
 		public static float UnboxSingle(object value) => Convert.ToSingle(value);
 	}
 }
