@@ -70,8 +70,8 @@ public class Catcher : MonoBehaviour
 		for (int i = 0; i < pieces.Length; i++)
 		{
 			pieces[i].rigidbodyC.useGravity = false;
-			pieces[i].rigidbodyC.drag = (float)30;
-			pieces[i].rigidbodyC.angularDrag = (float)20;
+			pieces[i].rigidbodyC.drag = 30;
+			pieces[i].rigidbodyC.angularDrag = 20;
 			pieceCatchable = (Catchable)pieces[i].GetComponent(typeof(Catchable));
 			pieceCatchable.caught = true;
 			UnityEngine.Object.Destroy(pieces[i].GetComponent(typeof(Towable)));
@@ -94,8 +94,8 @@ public class Catcher : MonoBehaviour
 		for (int i = 0; i < pieces.Length; i++)
 		{
 			pieces[i].rigidbodyC.useGravity = false;
-			pieces[i].rigidbodyC.drag = (float)30;
-			pieces[i].rigidbodyC.angularDrag = (float)20;
+			pieces[i].rigidbodyC.drag = 30;
+			pieces[i].rigidbodyC.angularDrag = 20;
 			pieceCatchable = (Catchable)pieces[i].GetComponent(typeof(Catchable));
 			pieceCatchable.caught = true;
 			UnityEngine.Object.Destroy(pieces[i].GetComponent(typeof(Towable)));
@@ -113,11 +113,11 @@ public class Catcher : MonoBehaviour
 	{
 		Catchable[] catches = new Catchable[] { catchable };
 		catchable.rigidbodyC.useGravity = false;
-		catchable.rigidbodyC.drag = (float)30;
-		catchable.rigidbodyC.angularDrag = (float)20;
+		catchable.rigidbodyC.drag = 30;
+		catchable.rigidbodyC.angularDrag = 20;
 		catchable.speed = 20;
 		this.StartCoroutine_Auto(this.FloatUp(catches));
-		yield return new WaitForSeconds((float)2);
+		yield return new WaitForSeconds(2);
 		this.StartCoroutine_Auto(this.FadeAndDestroy((Renderer)catchable.transform.root.GetComponentInChildren(typeof(Renderer)), 0.075f));
 	}
 	
@@ -153,7 +153,7 @@ public class Catcher : MonoBehaviour
 				}
 				Vector3 toTarget = this.floatPosition - catches[i].transform.position;
 				catches[i].rigidbodyC.AddForce(toTarget * catches[i].speed, ForceMode.Acceleration);
-				catches[i].rigidbodyC.AddForce(catches[i].rigidbodyC.velocity * (0.8f * -1), ForceMode.Acceleration);
+				catches[i].rigidbodyC.AddForce(catches[i].rigidbodyC.velocity * -0.8f, ForceMode.Acceleration);
 			}
 		}
 	}

@@ -110,7 +110,7 @@ public class OrbManager : MonoBehaviour
     {
         foreach (CollectibleOrb orb in orbs)
         {
-            if (orb.id < orbString.Length && orbString[orb.id] == "1"[0])
+            if (orb.id < orbString.Length && orbString[orb.id] == '1')
                 orb.collected = true;
         }
     }
@@ -121,9 +121,9 @@ public class OrbManager : MonoBehaviour
         foreach (CollectibleOrb orb in orbs)
         {
             if (orb.collected)
-                orbString[orb.id] = "1"[0];
+                orbString[orb.id] = '1';
             else
-                orbString[orb.id] = "0"[0];
+                orbString[orb.id] = '0';
         }
         return new string(orbString);
     }

@@ -78,7 +78,7 @@ public class RaptorController : MonoBehaviour {
 		ActiveManager.instance.Register(this);
 		init = true;
 		neighbors = EnemyManager.instance.GetNeighbors(this);
-		WorldCollision.use.Ignore(collider as Collider);
+		WorldCollision.use.Ignore(collider);
 	}
 
 	private void AnimationSetup()

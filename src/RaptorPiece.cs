@@ -15,7 +15,7 @@ public class RaptorPiece : MonoBehaviour {
 	{
 		rigidbodyC = rigidbody;
 		transformC = transform;
-		WorldCollision.use.Ignore(collider as Collider);
+		WorldCollision.use.Ignore(collider);
 	}
 
 	public void OnCollisionStay(Collision col)

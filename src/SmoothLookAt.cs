@@ -28,7 +28,7 @@ public class SmoothLookAt : MonoBehaviour
 
     public void Start()
     {
-        if ((bool) rigidbody)
+        if (rigidbody)
         {
             rigidbody.freezeRotation = true;
         }

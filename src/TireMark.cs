@@ -6,7 +6,7 @@ public class TireMark : MonoBehaviour
 {
 	public TireMark() : base()
 	{
-		this.points = new TireMarkPoint[0x14];
+		this.points = new TireMarkPoint[20];
 		this.firstPoint = 0;
 		this.lastPoint = -1;
 		return;
@@ -27,7 +27,7 @@ public class TireMark : MonoBehaviour
 			this.ExpandPointsArray();
 		}
 		this.lastPoint++;
-		float uvOffset = (float)0;
+		float uvOffset = 0;
 		if (this.firstPoint != this.lastPoint)
 		{
 			float distanceUv = (Vector3.Distance(this.points[this.lastPoint - 1].GetPosition(), position) * (1 / this.trailWidth));
@@ -39,7 +39,7 @@ public class TireMark : MonoBehaviour
 	
 	public void UpdateLastPoint(Vector3 position, Vector3 direction, Vector3 up)
 	{
-		float uvOffset = (float)0;
+		float uvOffset = 0;
 		if (this.firstPoint != this.lastPoint)
 		{
 			float distanceUv = (Vector3.Distance(this.points[this.lastPoint - 1].GetPosition(), position) * (1 / this.trailWidth));
@@ -55,7 +55,7 @@ public class TireMark : MonoBehaviour
 		{
 			UnityEngine.Object.Destroy(this.gameObject);
 		}
-		float alpha = (float)0;
+		float alpha = 0;
 		for (int i = this.firstPoint; i <= this.lastPoint; i++)
 		{
 			TireMarkPoint point = this.points[i];
@@ -90,8 +90,8 @@ public class TireMark : MonoBehaviour
 			TireMarkPoint point = this.points[i + this.firstPoint];
 			vertices[i * 2] = point.GetLeftVertex();
 			vertices[(i * 2) + 1] = point.GetRightVertex();
-			uvs[i * 2] = new Vector2((float)0, point.uv);
-			uvs[(i * 2) + 1] = new Vector2((float)1, point.uv);
+			uvs[i * 2] = new Vector2(0, point.uv);
+			uvs[(i * 2) + 1] = new Vector2(1, point.uv);
 			colors[i * 2] = point.color;
 			colors[(i * 2) + 1] = point.color;
 			if (i > 0)

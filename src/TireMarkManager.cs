@@ -7,8 +7,8 @@ public class TireMarkManager : MonoBehaviour
 	public TireMarkManager() : base()
 	{
 		this.minAbsoluteSdForSkid = 5;
-		this.minAbsoluteFsForSkid = (float)0.05;
-		this.waitBeforeNewObject = (float)0.2;
+		this.minAbsoluteFsForSkid = 0.05f;
+		this.waitBeforeNewObject = 0.2f;
 		return;
 	}
 	

@@ -12,7 +12,7 @@ public class TireMarkPoint
 		this.color = cColor;
 		this.lifeLeft = tLife;
 		this.uv = fUV;
-		this.halfWidth = (fWidth * (float)0.5);
+		this.halfWidth = fWidth * 0.5f;
 		this.UpdateVertices();
 		return;
 	}
@@ -20,8 +20,8 @@ public class TireMarkPoint
 	private void UpdateVertices()
 	{
 		Vector3 side = Vector3.Cross(this.up, this.dir);
-		this.leftVert = ((Vector3)((side * this.halfWidth) + this.pos));
-		this.rightVert = ((Vector3)((((-side) * this.halfWidth) + this.pos)));
+		this.leftVert = side * this.halfWidth + this.pos;
+		this.rightVert = -side * this.halfWidth + this.pos;
 		return;
 	}
 	
