@@ -65,17 +65,15 @@ public class Catcher : MonoBehaviour
 	{
 		Catchable[] catches = new Catchable[rp.ragdollController.pieces.Length];
 		int count = 0;
-		Catchable pieceCatchable = null;
 		RaptorPiece[] pieces = rp.ragdollController.pieces;
 		for (int i = 0; i < pieces.Length; i++)
 		{
 			pieces[i].rigidbodyC.useGravity = false;
 			pieces[i].rigidbodyC.drag = 30;
 			pieces[i].rigidbodyC.angularDrag = 20;
-			pieceCatchable = (Catchable)pieces[i].GetComponent(typeof(Catchable));
-			pieceCatchable.caught = true;
-			UnityEngine.Object.Destroy(pieces[i].GetComponent(typeof(Towable)));
 			Catchable caughtPiece = (Catchable)pieces[i].GetComponent(typeof(Catchable));
+			caughtPiece.caught = true;
+			UnityEngine.Object.Destroy(pieces[i].GetComponent(typeof(Towable)));
 			catches[count++] = caughtPiece;
 			caughtPiece.speed = UnityEngine.Random.Range(4, 18);
 		}
@@ -90,16 +88,14 @@ public class Catcher : MonoBehaviour
 	{
 		PteranodonPiece[] pieces = pp.ragdollController.pieces;
 		Catchable[] catches = new Catchable[pieces.Length];
-		Catchable pieceCatchable = null;
 		for (int i = 0; i < pieces.Length; i++)
 		{
 			pieces[i].rigidbodyC.useGravity = false;
 			pieces[i].rigidbodyC.drag = 30;
 			pieces[i].rigidbodyC.angularDrag = 20;
-			pieceCatchable = (Catchable)pieces[i].GetComponent(typeof(Catchable));
-			pieceCatchable.caught = true;
-			UnityEngine.Object.Destroy(pieces[i].GetComponent(typeof(Towable)));
 			Catchable caughtPiece = (Catchable)pieces[i].GetComponent(typeof(Catchable));
+			caughtPiece.caught = true;
+			UnityEngine.Object.Destroy(pieces[i].GetComponent(typeof(Towable)));
 			catches[i] = caughtPiece;
 			caughtPiece.speed = UnityEngine.Random.Range(4, 18);
 		}

@@ -22,14 +22,13 @@ public class CollectibleOrb : MonoBehaviour
 
     public void OnTriggerEnter(Collider other)
     {
-        CollectibleOrb me = this;
         RaptorController raptor = (RaptorController)other.gameObject.GetComponentInChildren(typeof(RaptorController));
         if (other.gameObject.layer == 12 || (raptor && !raptor.alive))
         {
             if (!collectedThisGame)
             {
                 collectedThisGame = true;
-                me.Collect();
+                Collect();
             }
         }
     }

@@ -26,13 +26,11 @@ public class JeepDamage : MonoBehaviour
 
     public void PieceBroke(int id)
     {
-        JeepDamage me = this;
         gone[id] = true;
-        new MessageJeepDamage(names[id], id, true, me.CountRemaining());
+        new MessageJeepDamage(names[id], id, true, CountRemaining());
     }
     public void BreakSomething(int[] toBreak)
     {
-        JeepDamage me = this;
         int thingToBreak = -1;
         Vector3 oldCenterofMass;
         HingeJoint damage;
@@ -61,7 +59,7 @@ public class JeepDamage : MonoBehaviour
         piece = (JeepDamagePiece)damage.gameObject.AddComponent(typeof(JeepDamagePiece));
         piece.id = thingToBreak;
         piece.jeepDamage = this;
-        new MessageJeepDamage(names[thingToBreak], thingToBreak, false, me.CountRemaining());
+        new MessageJeepDamage(names[thingToBreak], thingToBreak, false, CountRemaining());
     }
 
     public int CountRemaining()
@@ -76,7 +74,6 @@ public class JeepDamage : MonoBehaviour
     }
     public void OnCollisionEnter(Collision col)
     {
-        JeepDamage me = this;
         string name;
         if (col.relativeVelocity.sqrMagnitude > damageThreshold * damageThreshold)
         {
@@ -84,12 +81,12 @@ public class JeepDamage : MonoBehaviour
             {
                 name = contact.thisCollider.name;
                 if (name == "Damage Left")
-                    me.BreakSomething(leftSide);
+                    BreakSomething(leftSide);
                 else if (name == "Damage Right")
-                    me.BreakSomething(rightSide);
+                    BreakSomething(rightSide);
                 else if (name == "Bumper")
                     if (col.relativeVelocity.sqrMagnitude > damageThreshold * damageThreshold * 2)
-                        me.BreakSomething(front);
+                        BreakSomething(front);
             }
         }
     }

@@ -68,26 +68,23 @@ public class MimicTransform : MonoBehaviour
         {
             if (mimicPositionX)
             {
-                var posX = mimicTransform.position.x;
-                Vector3 pos1 = transform.position;
-                pos1.x = posX;
-                transform.position = pos1;
+                Vector3 pos = transform.position;
+                pos.x = mimicTransform.position.x;
+                transform.position = pos;
             }
 
             if (mimicPositionY)
             {
-                var posY = mimicTransform.position.y;
-                Vector3 pos2 = transform.position;
-                pos2.y = posY;
-                transform.position = pos2;
+                Vector3 pos = transform.position;
+                pos.y = mimicTransform.position.y;
+                transform.position = pos;
             }
 
             if (mimicPositionZ)
             {
-                var posZ = mimicTransform.position.z;
-                Vector3 pos3 = transform.position;
-                pos3.z = posZ;
-                transform.position = pos3;
+                Vector3 pos = transform.position;
+                pos.z = mimicTransform.position.z;
+                transform.position = pos;
             }
         }
 

@@ -34,16 +34,14 @@ public class OrbManager : MonoBehaviour
 
     public void _EvvivanSaveProfile(MessageEvvivanSaveProfile msg)
     {
-        OrbManager me = this;
-        msg.profile.SetString("orbs", me.SaveCollectedOrbs());
+        msg.profile.SetString("orbs", SaveCollectedOrbs());
 
     }
 
     public void DisplayOrbs()
     {
-        OrbManager me = this;
         string orbString = Evvivan.instance.profile.GetString("orbs", string.Empty);
-        me.GetCollectedOrbs(orbString);
+        GetCollectedOrbs(orbString);
         int collectedOrbCounter = 0, collectibleOrbCounter = 0;
         foreach (CollectibleOrb orb in orbs)
         {

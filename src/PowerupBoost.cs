@@ -48,14 +48,13 @@ public class PowerupBoost : MonoBehaviour
 
     public void Update()
     {
-        PowerupBoost me = this;
         if (!boostReady && !boost && !(Time.time < reloadAt))
         {
             boostReady = true;
             new MessageBoostReady();
         }
         if (Input.GetButtonDown("Boost") && boostReady && GameLevel.instance.gamePlaying)
-            StartCoroutine(me.Boost());
+            StartCoroutine(Boost());
     }
 
     public IEnumerator Boost()

@@ -27,9 +27,8 @@ public class RaptorSpawnSingle : MonoBehaviour
 
         transform.Rotate(0, UnityEngine.Random.Range(0, 360), 0);
 
-        float heighttt = Terrain.activeTerrain.SampleHeight(transform.position);
         Vector3 newLocation = transform.position;
-        newLocation.y = heighttt;
+        newLocation.y = Terrain.activeTerrain.SampleHeight(transform.position);
         transform.position = newLocation;
 
         GameLevel.instance.RaptorSpawn(transform.position, transform.rotation);

@@ -18,11 +18,9 @@ public class RotateAround : MonoBehaviour
 	{
 		transform.RotateAround(target.position, axis, speed * (Time.timeScale > 0 ? Time.deltaTime / Time.timeScale : 0));
 
-		var targetY = target.position.y + height;
-
 		Vector3 pos = transform.position;
 
-		pos.y = targetY;
+		pos.y = target.position.y + height;
 
 		transform.position = pos;
 	}

@@ -27,10 +27,8 @@ public class SceneLogos : MonoBehaviour {
 		while(oldAlpha > 0)
 		{
 			oldAlpha -= Time.deltaTime * 0.8f;
-			float alpha = oldAlpha;
-			
 			Color color = logoPartner.color;
-			color.a = alpha;
+			color.a = oldAlpha;
 			
 			logoPartner.color = color;
 			
@@ -46,12 +44,10 @@ public class SceneLogos : MonoBehaviour {
 			while(oldAlpha > 0)
 			{
 				oldAlpha -= Time.deltaTime * 0.8f;
-				float alpha2 = oldAlpha;
+				Color color = logoFlashbang.color;
+				color.a = oldAlpha;
 				
-				Color color2 = logoFlashbang.color;
-				color2.a = alpha2;
-				
-				logoFlashbang.color = color2;
+				logoFlashbang.color = color;
 				
 				yield return null;
 			}//while

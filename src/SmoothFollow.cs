@@ -37,10 +37,9 @@ public class SmoothFollow : MonoBehaviour
         transform.position = target.position;
         transform.position -= (currentRotation * Vector3.forward) * distance;
 
-        var tempCurrentHeight = currentHeight;
-        Vector3 pos1 = transform.position;
-        pos1.y = tempCurrentHeight;
-        transform.position = pos1;
+        Vector3 pos = transform.position;
+        pos.y = currentHeight;
+        transform.position = pos;
 
         transform.LookAt(target);
     }

@@ -133,14 +133,12 @@ public class YCar : MonoBehaviour
 	
     public void _GameOver()
     {
-    	var self = this;
-    	
 		dead = true;
 		
 		frontWheelSteering = false;
 		rearWheelSteering = false;
 		
-		StartCoroutine_Auto(self.EndDrag());
+		StartCoroutine_Auto(EndDrag());
     }
     
     public IEnumerator EndDrag()
@@ -174,8 +172,6 @@ public class YCar : MonoBehaviour
 
 	public void FixedUpdate ()
 	{	
-		var self = this;
-		
 		colliding = false;
 		
 		// Get input axis
@@ -204,7 +200,7 @@ public class YCar : MonoBehaviour
 		var boom = forwardSpeed;
 		forwardSpeed = transformC.InverseTransformDirection(rigidbody.velocity).z;
 		if(boom > 0 && forwardSpeed < 0) {
-			StartCoroutine_Auto(self.LockBrake());
+			StartCoroutine_Auto(LockBrake());
 		}
 
 		if(motorInput < 0 && brakeLock) {

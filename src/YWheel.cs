@@ -102,10 +102,9 @@ public class YWheel : MonoBehaviour
 
 	    	Vector3 localVelocity = transform.InverseTransformDirection(wheelVelocity);
     	    float distance = 1-(hit.distance / (suspensionRange+wheelRadius));
-    	    float correctedSuspensionForce = this.suspensionForce;
    				
     	    // SUSPENSION
-    	    Vector3 force = -sourceRaycast*distance * correctedSuspensionForce;
+    	    Vector3 force = -sourceRaycast*distance * suspensionForce;
     	        	
 			// SUSPENSION DAMPING
 			fakeForward = Helpers.VectorClone(localVelocity);
