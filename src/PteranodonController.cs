@@ -16,14 +16,14 @@ public class PteranodonController : MonoBehaviour {
 
 		new MessagePteranodonSpawned(this.gameObject);
 
-		Component[] rigidbodies = this.GetComponentsInChildren(typeof(PteranodonPiece));
-		pieces = new PteranodonPiece[rigidbodies.Length];
+		Component[] pieceComponents = this.GetComponentsInChildren(typeof(PteranodonPiece));
+		pieces = new PteranodonPiece[pieceComponents.Length];
 		animController = this.GetComponent(typeof(PteranodonAnimator)) as PteranodonAnimator;
 		transformC = this.transform;
 		Towable towable = gameObject.AddComponent(typeof(Towable)) as Towable;
 		TowableChild child = null;
 		int i = 0;
-		foreach (Component piece in rigidbodies)
+		foreach (Component piece in pieceComponents)
 		{
 			piece.tag = "notground";
 			child = piece.gameObject.AddComponent(typeof(TowableChild)) as TowableChild;
@@ -35,12 +35,12 @@ public class PteranodonController : MonoBehaviour {
 	public void Update()
 	{
 		float invDeltaT = 1/Time.deltaTime;
-		Vector3 velocity;
+		Vector3 position;
 		foreach (PteranodonPiece piece in pieces)
 		{
-			velocity = piece.transformC.position;
-			piece.velocity = (velocity - piece.oldPosition) * invDeltaT;
-			piece.oldPosition = velocity;
+			position = piece.transformC.position;
+			piece.velocity = (position - piece.oldPosition) * invDeltaT;
+			piece.oldPosition = position;
 		}
 	}
 

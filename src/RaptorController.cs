@@ -187,12 +187,12 @@ public class RaptorController : MonoBehaviour {
 		frameVelocity = Vector3.zero;
 
 		float invDeltaT = 1/Time.deltaTime;
-		Vector3 velocity;
+		Vector3 position;
 		foreach (RaptorPiece piece in pieces)
 		{
-			velocity = piece.transformC.position;
-			piece.velocity = (velocity - piece.oldPosition) * invDeltaT;
-			piece.oldPosition = velocity;
+			position = piece.transformC.position;
+			piece.velocity = (position - piece.oldPosition) * invDeltaT;
+			piece.oldPosition = position;
 		}
 
 		if (!controller || !animationC)

@@ -25,21 +25,21 @@ public class RaptorRagdoll : MonoBehaviour
 
         Towable towable = (Towable)gameObject.AddComponent(typeof(Towable));
 
-        RaptorPiece tempP;
+        RaptorPiece piece;
         int counter = 0;
-        TowableChild tempC;
+        TowableChild child;
 
         for (int i = 0; i < objects.Length; i++)
         {
             if (objects[i].name == name)
                 continue;
 
-            tempP = (RaptorPiece)objects[i].gameObject.AddComponent(typeof(RaptorPiece));
-            tempP.ragdollController = this;
-            tempP.tag = "notground";
-            tempC = (TowableChild)objects[i].gameObject.AddComponent(typeof(TowableChild));
-            tempC.towable = towable;
-            pieces[counter++] = tempP;
+            piece = (RaptorPiece)objects[i].gameObject.AddComponent(typeof(RaptorPiece));
+            piece.ragdollController = this;
+            piece.tag = "notground";
+            child = (TowableChild)objects[i].gameObject.AddComponent(typeof(TowableChild));
+            child.towable = towable;
+            pieces[counter++] = piece;
         }
         Array.Resize(ref pieces, counter);
         SetRagdollEnabled(true);

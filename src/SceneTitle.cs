@@ -62,45 +62,45 @@ public class SceneTitle : MonoBehaviour {
 		}
 		
 
-		int bcount = 470;
-		if(GUI.Button(new Rect(300, bcount, 400, 70), playGameString)) {
+		int buttonY = 470;
+		if(GUI.Button(new Rect(300, buttonY, 400, 70), playGameString)) {
 			GlobalGame.skipIntro = false; //by default try to play intro unless flagged
 			Global.instance.FlowGame();
 		}
-		bcount += 70;
+		buttonY += 70;
 		
 		if( Global.use.CanPlaySandbox() )
 		{
-			if(GUI.Button(new Rect(350, bcount, 300, 50), "Sandbox Mode")) {
+			if(GUI.Button(new Rect(350, buttonY, 300, 50), "Sandbox Mode")) {
 				GlobalGame.skipIntro = true;
 				Global.instance.StartCoroutine( Global.instance.FlowSandbox() );
 			}//if
-			bcount += 50;
+			buttonY += 50;
 		}
 		
-		if(GUI.Button(new Rect(350, bcount, 300, 50), "Credits")) {
+		if(GUI.Button(new Rect(350, buttonY, 300, 50), "Credits")) {
 			showCredits = true;
 			background.texture = backgroundCredits;
 		}//if
-		bcount += 50;
+		buttonY += 50;
 		
 		if( Evvivan.instance.profile.online )
 		{
-			if(GUI.Button(new Rect(350, bcount, 300, 50), "Change User")) Global.instance.FlowLogin( true );
-			bcount += 50;
+			if(GUI.Button(new Rect(350, buttonY, 300, 50), "Change User")) Global.instance.FlowLogin( true );
+			buttonY += 50;
 			GUI.Label(new Rect(10, 710, 1000, 50), "User: " + Evvivan.instance.profile.name );
 		}
 		else
 		{
-			if(GUI.Button(new Rect(350, bcount, 300, 50), "Log In")) Global.instance.FlowLogin( true );
-			bcount += 50;
+			if(GUI.Button(new Rect(350, buttonY, 300, 50), "Log In")) Global.instance.FlowLogin( true );
+			buttonY += 50;
 			GUI.Label(new Rect(10, 710, 1000, 50), "Not Logged In", GlobalGUI.instance.styleLabelCentered );
 		}
 			
 	
 		if(Global.use.build == EnumBuildTarget.EvvivanStandalone || Global.use.build == EnumBuildTarget.MacAppStore) {
-			if(GUI.Button(new Rect(350, bcount, 300, 50), "Quit")) Application.Quit();
-			bcount += 50;
+			if(GUI.Button(new Rect(350, buttonY, 300, 50), "Quit")) Application.Quit();
+			buttonY += 50;
 		}
 
 	}//OnGUI()

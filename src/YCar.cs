@@ -197,9 +197,9 @@ public class YCar : MonoBehaviour
 		steeringWheel.localRotation = wheelRotation;
 		
 		// Debug info
-		var boom = forwardSpeed;
+		var lastForwardSpeed = forwardSpeed;
 		forwardSpeed = transformC.InverseTransformDirection(rigidbody.velocity).z;
-		if(boom > 0 && forwardSpeed < 0) {
+		if(lastForwardSpeed > 0 && forwardSpeed < 0) {
 			StartCoroutine_Auto(LockBrake());
 		}
 
@@ -207,15 +207,15 @@ public class YCar : MonoBehaviour
 			motorInput = 0;
 		}
 		
-		float backLeafs = 1+(-1 * Mathf.Abs(steeringInput*(steeringAngle/90)));
+		float steerForward = 1+(-1 * Mathf.Abs(steeringInput*(steeringAngle/90)));
 		if(frontWheelSteering)
 		{
-			Quaternion rot = Quaternion.LookRotation(new Vector3(steeringInput*(steeringAngle/90),0,backLeafs));
+			Quaternion rot = Quaternion.LookRotation(new Vector3(steeringInput*(steeringAngle/90),0,steerForward));
 			wheelFL.localRotation = wheelFR.localRotation = rot;
 		}
 
 		if(rearWheelSteering) {
-			Quaternion rot = Quaternion.LookRotation(new Vector3(steeringInput*-1*(steeringAngle/90),0,backLeafs));
+			Quaternion rot = Quaternion.LookRotation(new Vector3(steeringInput*-1*(steeringAngle/90),0,steerForward));
 			wheelRL.localRotation = wheelRR.localRotation = rot;
 		}
 
@@ -310,14 +310,14 @@ public class YCar : MonoBehaviour
     
     public bool isGrounded()
     {
-		bool cwheelgrounded = scriptWheelFL.isGrounded();		
-		if(cwheelgrounded)
-			cwheelgrounded = scriptWheelRL.isGrounded();
-		if(cwheelgrounded)
-			cwheelgrounded = scriptWheelFR.isGrounded();
-		if(cwheelgrounded)
-			cwheelgrounded = scriptWheelRR.isGrounded();
-		return cwheelgrounded;
+		bool grounded = scriptWheelFL.isGrounded();		
+		if(grounded)
+			grounded = scriptWheelRL.isGrounded();
+		if(grounded)
+			grounded = scriptWheelFR.isGrounded();
+		if(grounded)
+			grounded = scriptWheelRR.isGrounded();
+		return grounded;
     }
 	
 	public void OnGUI()
@@ -327,13 +327,13 @@ public class YCar : MonoBehaviour
 		
 		GUILayout.BeginHorizontal();
 		GUILayout.BeginVertical("box", GUILayout.Width(125), GUILayout.Height(220));
-		string northpole = "car:\n"
+		string info = "car:\n"
 			+ string.Format("speed: {0:#.###}mph\n", rigidbody.velocity.magnitude*2.23693629f)
 			+ string.Format("m.speed: {0:#.###}\n", motorSpeed)
 			+ string.Format("m.torque: {0:#.###}\n", motorTorque)
 			+ string.Format("forward: {0:#.###}\n", forwardSpeed);
 		
-		GUILayout.Label(northpole);
+		GUILayout.Label(info);
 		GUILayout.EndVertical();
 
 		foreach(YWheel wheel in wheels) {

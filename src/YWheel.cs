@@ -92,7 +92,7 @@ public class YWheel : MonoBehaviour
 				
 		float lastHeight = graphic.position.y;
 		
-    	Vector3 fakeForward = Vector3.zero;
+    	Vector3 dampedVelocity = Vector3.zero;
     	
     	// RAYCAST
     	Vector3 sourceRaycast = transform.TransformDirection(Vector3.down);
@@ -107,10 +107,10 @@ public class YWheel : MonoBehaviour
     	    Vector3 force = -sourceRaycast*distance * suspensionForce;
     	        	
 			// SUSPENSION DAMPING
-			fakeForward = Helpers.VectorClone(localVelocity);
-			fakeForward.z = fakeForward.x = 0;
+			dampedVelocity = Helpers.VectorClone(localVelocity);
+			dampedVelocity.z = dampedVelocity.x = 0;
     	        	   		
-    	    Vector3 forceDamp = transform.TransformDirection(fakeForward) * (suspensionDamp * -1);
+    	    Vector3 forceDamp = transform.TransformDirection(dampedVelocity) * (suspensionDamp * -1);
     	        	    		
     	    // FORWARD (acceleration)
     	    float diff = localVelocity.z - speed;
@@ -142,14 +142,14 @@ public class YWheel : MonoBehaviour
     	    sideSlip = Mathf.Lerp((slideForce.magnitude/sidewaysSlipForce),(Mathf.Abs(sidewaysDifference) * -1/sidewaysSlipVelocity),sidewaysStiffnessFactor);
      		
 			// SIDE DAMPING
-            fakeForward = Helpers.VectorClone(localVelocity);
-            fakeForward.z = fakeForward.y = 0;
+            dampedVelocity = Helpers.VectorClone(localVelocity);
+            dampedVelocity.z = dampedVelocity.y = 0;
 
-    	    Vector3 forceDamp2 = transform.TransformDirection(fakeForward) * (sidewaysDamp * -1);
+    	    Vector3 sideForceDamp = transform.TransformDirection(dampedVelocity) * (sidewaysDamp * -1);
     	        	
     	    slopeReduce = 1 - (Vector3.Angle(Vector3.up,hit.normal) / 60);
     	        	
-    	    Vector3 allforce = force + forceDamp + forwardForce*slopeReduce + slideForce + forceDamp2;
+    	    Vector3 allforce = force + forceDamp + forwardForce*slopeReduce + slideForce + sideForceDamp;
 
     	    parent.AddForceAtPosition(allforce/10, hit.point, ForceMode.Impulse);
 
