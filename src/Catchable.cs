@@ -4,23 +4,20 @@ using UnityEngine;
 [Serializable]
 public class Catchable : MonoBehaviour
 {
-	public Catchable() : base()
+	public Catchable()
 	{
 		this.objectScore = 100;
 		this.objectName = "Something";
 		this.caught = false;
-		return;
 	}
 	
 	public void Start()
 	{
 		this.rigidbodyC = this.rigidbody;
-		return;
 	}
 	
 	public void Main()
 	{
-		return;
 	}
 	
 	public int objectScore;

@@ -5,11 +5,6 @@ using UnityEngine;
 [Serializable]
 public class Catcher : MonoBehaviour
 {
-	public Catcher() : base()
-	{
-		return;
-	}
-	
 	public IEnumerator Start()
 	{
 		this.floatPosition = this.floatTarget.position;
@@ -58,7 +53,6 @@ public class Catcher : MonoBehaviour
 				}
 			}
 		}
-		return;
 	}
 	
 	public IEnumerator CatchRaptor(Catchable catchable, RaptorPiece rp)
@@ -161,7 +155,6 @@ public class Catcher : MonoBehaviour
 		{
 			radarObject.enabled = true;
 		}
-		return;
 	}
 	
 	public void OnDisable()
@@ -171,12 +164,10 @@ public class Catcher : MonoBehaviour
 		{
 			radarObject.enabled = false;
 		}
-		return;
 	}
 	
 	public void Main()
 	{
-		return;
 	}
 
 	public Transform floatTarget;

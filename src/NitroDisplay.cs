@@ -7,10 +7,6 @@ public class NitroDisplay : MonoBehaviour
 	public Material notReadyMaterial;
 	public Material readyMaterial;
 	public Material inUseMaterial;
-	public NitroDisplay()
-	{
-	}
-	
 	
 	public void Start()
 	{

@@ -4,12 +4,11 @@ using UnityEngine;
 [Serializable]
 public class TireMark : MonoBehaviour
 {
-	public TireMark() : base()
+	public TireMark()
 	{
 		this.points = new TireMarkPoint[20];
 		this.firstPoint = 0;
 		this.lastPoint = -1;
-		return;
 	}
 	
 	public void Start()
@@ -17,7 +16,6 @@ public class TireMark : MonoBehaviour
 		this.mesh = new Mesh();
 		MeshFilter component = (MeshFilter)this.GetComponent(typeof(MeshFilter));
 		component.mesh = this.mesh;
-		return;
 	}
 	
 	public void AddPoint(Vector3 position, Vector3 direction, Vector3 up)
@@ -34,7 +32,6 @@ public class TireMark : MonoBehaviour
 			uvOffset = (distanceUv + this.points[this.lastPoint - 1].uv);
 		}
 		this.points[this.lastPoint] = new TireMarkPoint(position, direction, up, Color.white, this.trailWidth, (this.pointLife + this.fadeoutTime), uvOffset);
-		return;
 	}
 	
 	public void UpdateLastPoint(Vector3 position, Vector3 direction, Vector3 up)
@@ -46,7 +43,6 @@ public class TireMark : MonoBehaviour
 			uvOffset = (distanceUv + this.points[this.lastPoint - 1].uv);
 		}
 		this.points[this.lastPoint] = new TireMarkPoint(position, direction, up, Color.white, this.trailWidth, (this.pointLife + this.fadeoutTime), uvOffset);
-		return;
 	}
 	
 	public void Update()
@@ -71,7 +67,6 @@ public class TireMark : MonoBehaviour
 			}
 		}
 		this.UpdateMesh();
-		return;
 	}
 	
 	private void UpdateMesh()
@@ -110,7 +105,6 @@ public class TireMark : MonoBehaviour
 		this.mesh.colors = colors;
 		this.mesh.triangles = triangles;
 		this.mesh.RecalculateNormals();
-		return;
 	}
 	
 	public void ExpandPointsArray()
@@ -123,12 +117,10 @@ public class TireMark : MonoBehaviour
 		}
 		this.lastPoint -= this.firstPoint;
 		this.firstPoint = 0;
-		return;
 	}
 	
 	public void Main()
 	{
-		return;
 	}
 	
 	public float trailWidth;

@@ -4,19 +4,17 @@ using UnityEngine;
 [Serializable]
 public class TireMarkManager : MonoBehaviour
 {
-	public TireMarkManager() : base()
+	public TireMarkManager()
 	{
 		this.minAbsoluteSdForSkid = 5;
 		this.minAbsoluteFsForSkid = 0.05f;
 		this.waitBeforeNewObject = 0.2f;
-		return;
 	}
 	
 	public void Start()
 	{
 		this.wheel = (YWheel)this.GetComponent(typeof(YWheel));
 		this.transformC = this.transform;
-		return;
 	}
 	
 	public void MarkUpdate()
@@ -55,12 +53,10 @@ public class TireMarkManager : MonoBehaviour
 		{
 			this.currentMark = null;
 		}
-		return;
 	}
 	
 	public void Main()
 	{
-		return;
 	}
 	
 	public float timeIncrement;

@@ -4,7 +4,7 @@ using UnityEngine;
 [Serializable]
 public class TireMarkPoint
 {
-	public TireMarkPoint(Vector3 v3Position, Vector3 v3Direction, Vector3 v3Up, Color cColor, float fWidth, float tLife, float fUV) : base()
+	public TireMarkPoint(Vector3 v3Position, Vector3 v3Direction, Vector3 v3Up, Color cColor, float fWidth, float tLife, float fUV)
 	{
 		this.pos = v3Position;
 		this.dir = v3Direction.normalized;
@@ -14,7 +14,6 @@ public class TireMarkPoint
 		this.uv = fUV;
 		this.halfWidth = fWidth * 0.5f;
 		this.UpdateVertices();
-		return;
 	}
 	
 	private void UpdateVertices()
@@ -22,7 +21,6 @@ public class TireMarkPoint
 		Vector3 side = Vector3.Cross(this.up, this.dir);
 		this.leftVert = side * this.halfWidth + this.pos;
 		this.rightVert = -side * this.halfWidth + this.pos;
-		return;
 	}
 	
 	public Vector3 GetLeftVertex()
@@ -42,7 +40,6 @@ public class TireMarkPoint
 	
 	public void Main()
 	{
-		return;
 	}
 	
 	private Vector3 pos;
