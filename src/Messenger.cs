@@ -109,11 +109,11 @@ public class MessageStuntJump : Message
 	public float distance;
 	public bool bestDistance;
 	
-	public MessageStuntJump(float fAirTime, float fDistance, bool bBestAirTime, object bBestDistance) : base("stunt") { 
+	public MessageStuntJump(float fAirTime, float fDistance, bool bBestAirTime, bool bBestDistance) : base("stunt") { 
 		airTime = fAirTime;
 		distance = fDistance;
 		bestAirTime = bBestAirTime;
-		bestDistance = System.Convert.ToBoolean(bBestDistance);
+		bestDistance = bBestDistance;
 	}
 	override public void Main( ) { }
 }

@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -53,10 +52,10 @@ public class MimicTransformLagged : MonoBehaviour
         }
     }
 
-    public void SetSpeeds(object positionSpeed, object rotationSpeed)
+    public void SetSpeeds(float positionSpeed, float rotationSpeed)
     {
-        mimicPositionSpeed = RuntimeServices.UnboxSingle(positionSpeed);
-        mimicRotationSpeed = RuntimeServices.UnboxSingle(rotationSpeed);
+        mimicPositionSpeed = positionSpeed;
+        mimicRotationSpeed = rotationSpeed;
     }
 
     public void Main()

@@ -1,14 +1,6 @@
-// Stand-in for the UnityScript/Boo runtime (not their code): the helpers that the converted scripts call.
+// Stand-in for the UnityScript runtime (not its code): the Array that the converted scripts use.
 using System;
 using System.Collections.Generic;
-
-namespace Boo.Lang.Runtime
-{
-	public static class RuntimeServices
-	{
-		public static float UnboxSingle(object value) => Convert.ToSingle(value);
-	}
-}
 
 namespace UnityScript.Lang
 {
