@@ -42,13 +42,7 @@ public class MimicTransform : MonoBehaviour
     {
         if (mimicRotation)
         {
-            Vector3 rot = mimicTransform.rotation.eulerAngles + rotationOffset;
-
-            Quaternion q = transform.rotation;
-
-            q.eulerAngles = rot;
-
-            transform.rotation = q;
+            transform.eulerAngles = mimicTransform.rotation.eulerAngles + rotationOffset;
         }
         else
         {
